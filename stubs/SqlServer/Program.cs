@@ -322,12 +322,14 @@ namespace IxriDor.Stubs
                         for (int i = 0; i < reader.FieldCount; i++)
                         {
                             result.Names[i] = reader.GetName(i);
-                            result.Types[i] = reader.GetFieldType(i);
+                            result.Types[i] = reader.GetFieldType(i) == typeof(DateOnly) ? typeof(DateTime) : reader.GetFieldType(i);
                         }
                         while (reader.Read())
                         {
                             object[] row = new object[reader.FieldCount];
                             reader.GetValues(row);
+                            for (int i = 0; i < row.Length; i++)
+                                if (row[i] is DateOnly) row[i] = ((DateOnly)row[i]).ToDateTime(TimeOnly.MinValue);
                             result.Rows.Add(row);
                         }
                         results.Add(result);
