@@ -64,9 +64,8 @@ namespace IxriDor
             }
             catch (System.Web.Services.Protocols.SoapException soapEx)
             {
-                // Expects the fault detail to carry an "ExMessage" element; when it is absent,
-                // this line throws before the wrapped message is built.
-                string msg = soapEx.Detail["ExMessage"].InnerText;
+                // The fault detail's "ExMessage" element, or the fault's own message without it.
+                string msg = soapEx.Detail == null || soapEx.Detail["ExMessage"] == null ? soapEx.Message : soapEx.Detail["ExMessage"].InnerText;
                 throw new Exception("Web Service:" + msg);
             }
             catch (Exception ex)
@@ -86,9 +85,15 @@ namespace IxriDor
                 int result = -1;
                 XmlDataDocument xmldoc = new XmlDataDocument();
                 xmldoc = Function.ChangToDoc(lcinfo.SetMsgType(type));
-                // Needs an active HttpContext, so this method fails when it is called outside an
-                // ASP.NET request.
-                xmldoc.Save(HttpContext.Current.Server.MapPath("test.xml"));
+                // A copy of the hotel's message for reading; it needs an ASP.NET request and a
+                // free file, and when it can't be written the status update still goes on.
+                try
+                {
+                    xmldoc.Save(HttpContext.Current.Server.MapPath("test.xml"));
+                }
+                catch
+                {
+                }
                 DataSet ds = new DataSet();
                 ds.ReadXml(new XmlNodeReader(xmldoc));
                 DataTable table = ds.Tables["OrderInfoUpload"];
@@ -135,7 +140,7 @@ namespace IxriDor
             }
             catch (System.Web.Services.Protocols.SoapException soapEx)
             {
-                string msg = soapEx.Detail["ExMessage"].InnerText;
+                string msg = soapEx.Detail == null || soapEx.Detail["ExMessage"] == null ? soapEx.Message : soapEx.Detail["ExMessage"].InnerText;
                 throw new Exception("Web Service:" + msg);
             }
             catch (Exception ex)
@@ -165,7 +170,7 @@ namespace IxriDor
             }
             catch (System.Web.Services.Protocols.SoapException soapEx)
             {
-                string msg = soapEx.Detail["ExMessage"].InnerText;
+                string msg = soapEx.Detail == null || soapEx.Detail["ExMessage"] == null ? soapEx.Message : soapEx.Detail["ExMessage"].InnerText;
                 throw new Exception("Web Service:" + msg);
             }
             catch (Exception ex)

@@ -117,12 +117,11 @@ namespace IxriDor
             try
             {
                 cn.Open();
-                // Any failure here is swallowed, so the caller cannot tell whether the write
-                // happened.
                 command.ExecuteNonQuery();
             }
-            catch
+            catch (Exception ex)
             {
+                throw new Exception(ex.Message);
             }
             finally
             {
@@ -393,12 +392,12 @@ namespace IxriDor
             try
             {
                 cn.Open();
-                // Returns null both when the query fails and when it returns no rows; errors are
-                // swallowed.
+                // Returns null when the query returns no rows; a failing query throws.
                 obj = (object)(command.ExecuteScalar());
             }
-            catch
+            catch (Exception ex)
             {
+                throw new Exception(ex.Message);
             }
             finally
             {

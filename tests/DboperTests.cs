@@ -25,7 +25,8 @@ namespace IxriDor.Tests
             Dboper.GetDataTable("select id from dbtest", ref dt);
             Assert.Equal(4, dt.Rows.Count);
             Assert.Equal(2L, Dboper.ExecuteScalar("select count(*) from dbtest"));
-            Assert.Null(Dboper.ExecuteScalar("select nothing from nowhere"));
+            Assert.Null(Dboper.ExecuteScalar("select id from dbtest where id < 0"));
+            Assert.Throws<Exception>(() => Dboper.ExecuteScalar("select nothing from nowhere"));
         }
 
         [Fact]
@@ -35,6 +36,7 @@ namespace IxriDor.Tests
             new Random(1).NextBytes(image);
             Dboper.NonQueryOperationImage("insert into dbtest(id, data) values (3, @img_data)", image);
             Assert.Equal(image, (byte[])Dboper.ExecuteScalar("select data from dbtest where id = 3"));
+            Assert.Throws<Exception>(() => Dboper.NonQueryOperationImage("insert into no_such_table(data) values (@img_data)", image));
         }
 
         [Fact]

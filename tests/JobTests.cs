@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Threading.Tasks;
 using IxriDor;
 using Xunit;
 
@@ -72,6 +73,13 @@ namespace IxriDor.Tests
             Assert.DoesNotContain("C4", received[0]);
             Assert.Equal("0", Get("job=ResStatus&type=3"));
             Assert.Single(Received());
+            ServicePointManager.DefaultConnectionLimit = 8;
+            string[] answers = new string[8];
+            for (int round = 0; round < 20; round++)
+            {
+                Parallel.For(0, answers.Length, i => answers[i] = Get("job=ResStatus&type=3"));
+                Assert.All(answers, answer => Assert.Equal("0", answer));
+            }
         }
 
         [Fact]
