@@ -73,28 +73,28 @@ namespace IxriDor
         /// Leaves Value null, so the parameter goes with no value unless Value is set before the
         /// call.
         /// </summary>
-        public SP_Parameter(string p1, SqlDbType p2)
+        public SP_Parameter(string name, SqlDbType dbType)
         {
-            _name = p1;
-            _dbType = p2;
+            _name = name;
+            _dbType = dbType;
             _size = 0;
         }
-        public SP_Parameter(object p0, string p1, SqlDbType p2)
+        public SP_Parameter(object value, string name, SqlDbType dbType)
         {
-            _value = p0;
-            _name = p1;
-            _dbType = p2;
+            _value = value;
+            _name = name;
+            _dbType = dbType;
             _size = 0;
         }
         /// <summary>
         /// Size matters for variable-length types such as VarChar; longer values are cut to it.
         /// </summary>
-        public SP_Parameter(object p0, string p1, SqlDbType p2, int p3)
+        public SP_Parameter(object value, string name, SqlDbType dbType, int size)
         {
-            _value = p0;
-            _name = p1;
-            _dbType = p2;
-            _size = p3;
+            _value = value;
+            _name = name;
+            _dbType = dbType;
+            _size = size;
         }
     }
 }
