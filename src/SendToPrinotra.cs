@@ -36,8 +36,7 @@ namespace IxriDor
                 // partner upload are made per room type.
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    XmlDataDocument xmldoc = new XmlDataDocument();
-                    xmldoc = Function.ChangToDoc(lcinfo.AnlizQuantityUploadPar(begindate, enddate, dt.Rows[i][0].ToString()));
+                    XmlDataDocument xmldoc = Function.ChangToDoc(lcinfo.AnlizQuantityUploadPar(begindate, enddate, dt.Rows[i][0].ToString()));
                     DataSet ds = new DataSet();
                     ds.ReadXml(new XmlNodeReader(xmldoc));
                     DataTable table = ds.Tables["Content"];
@@ -83,8 +82,7 @@ namespace IxriDor
             try
             {
                 int result = -1;
-                XmlDataDocument xmldoc = new XmlDataDocument();
-                xmldoc = Function.ChangToDoc(lcinfo.SetMsgType(type));
+                XmlDataDocument xmldoc = Function.ChangToDoc(lcinfo.SetMsgType(type));
                 // A copy of the hotel's message for reading; it needs an ASP.NET request and a
                 // free file, and when it can't be written the status update still goes on.
                 try
@@ -157,11 +155,9 @@ namespace IxriDor
             try
             {
                 int result = -1;
-                XmlDataDocument xmldoc = new XmlDataDocument();
-                xmldoc = Function.ChangToDoc(ydinfo.TransUpload(lcinfo.TransUpload( register, date)));
+                XmlDataDocument xmldoc = Function.ChangToDoc(ydinfo.TransUpload(lcinfo.TransUpload( register, date)));
                 DataSet set = new DataSet();
                 set.ReadXml(new XmlNodeReader(xmldoc));
-                DataTable table = set.Tables["OrderInfo"];
                 // Only "Content" is read here, and the status check uses row 0 of that table.
                 if (set.Tables.Count > 0)
                     if (set.Tables["Content"].Rows[0]["status"].ToString().Trim() == "200")

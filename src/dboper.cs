@@ -244,7 +244,7 @@ namespace IxriDor
                     parameter[i].Value = spp[i].Value;
                 }
             }
-            int ret=ExecuteReturnValuePorcedure(procName, parameter);
+            ExecuteReturnValuePorcedure(procName, parameter);
             // Reads the output value after execution; a database NULL comes back as DBNull and
             // renders as an empty string.
             return (parameter[index].Value).ToString();
@@ -393,7 +393,7 @@ namespace IxriDor
             {
                 cn.Open();
                 // Returns null when the query returns no rows; a failing query throws.
-                obj = (object)(command.ExecuteScalar());
+                obj = command.ExecuteScalar();
             }
             catch (Exception ex)
             {
